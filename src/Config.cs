@@ -105,7 +105,7 @@ namespace PdfSafeClientGui
             View.tbSignLocation.Text = Properties.Settings.Default.SignLocation;
             View.tbSignContact.Text = Properties.Settings.Default.SignContact;
 
-            // A false flag selects 256, so a missing or reset setting means 256-bit.
+            // A false flag selects 256. A missing or reset setting is True (the default), so it means 128-bit.
             if (Properties.Settings.Default.IsEncryAlg128)
             {
                 View.rb128.IsChecked = true;
