@@ -69,8 +69,8 @@ namespace PdfSafeClientGui
 
             View.dgTsaTask.ItemsSource = View.ViewModelRef.TsaTaskList;
 
-            // The postfix boxes are filled only when files are not being replaced. Otherwise they
-            // keep whatever the view already holds, and Save writes that text back.
+            // The postfix boxes are filled in both modes, so Save writes the stored postfixes back
+            // even while files are being replaced.
             if (Properties.Settings.Default.IsReplaceSrcFile == true)
             {
                 View.rbReplaceFile.IsChecked = true;
@@ -78,13 +78,13 @@ namespace PdfSafeClientGui
             else
             {
                 View.rbAddPostfix.IsChecked = true;
-                // An empty stored postfix falls back to a built-in default, so the box never comes
-                // up blank on this path.
-                View.tbSignPostfix.Text = Properties.Settings.Default.SignPostfix.CompareTo("") == 0 ? "已签名" : Properties.Settings.Default.SignPostfix;
-                View.tbEncryPostfix.Text = Properties.Settings.Default.EncryPostfix.CompareTo("") == 0 ? "已加密" : Properties.Settings.Default.EncryPostfix;
-                View.tbDecryPostfix.Text = Properties.Settings.Default.DecryPostfix.CompareTo("") == 0 ? "已解密" : Properties.Settings.Default.DecryPostfix;
-                View.tbTsaPostfix.Text = Properties.Settings.Default.TsaPostfix.CompareTo("") == 0 ? "已附加时间戳" : Properties.Settings.Default.TsaPostfix;
             }
+            // An empty stored postfix falls back to a built-in default, so the box never comes
+            // up blank.
+            View.tbSignPostfix.Text = Properties.Settings.Default.SignPostfix.CompareTo("") == 0 ? "已签名" : Properties.Settings.Default.SignPostfix;
+            View.tbEncryPostfix.Text = Properties.Settings.Default.EncryPostfix.CompareTo("") == 0 ? "已加密" : Properties.Settings.Default.EncryPostfix;
+            View.tbDecryPostfix.Text = Properties.Settings.Default.DecryPostfix.CompareTo("") == 0 ? "已解密" : Properties.Settings.Default.DecryPostfix;
+            View.tbTsaPostfix.Text = Properties.Settings.Default.TsaPostfix.CompareTo("") == 0 ? "已附加时间戳" : Properties.Settings.Default.TsaPostfix;
 
             View.cbReplacePostfixFile.IsChecked = Properties.Settings.Default.IsReplacePostfixFile;
 

@@ -214,12 +214,13 @@ namespace PdfSafeClientGui
                 log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
                 if (log == null) { throw new System.Exception(); }
                 log.Info("进入 PdfSafeClientGui.exe");
-                // Shutdown is only requested here, so the rest of the constructor still runs.
-                // InitializeComponent and the threads below still start in the second instance.
+                // Shutdown is only requested here, so the constructor returns at once and the
+                // second instance loads no settings and starts no threads.
                 if (true == IsRunning())
                 {
                     log.Info("已经运行 PdfSafeClientGui.exe");
                     App.Current.Shutdown();
+                    return;
                 }
 
                 // 清除上次遗留的安装文件
