@@ -214,8 +214,8 @@ namespace PdfSafeClientGui
                 log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
                 if (log == null) { throw new System.Exception(); }
                 log.Info("进入 PdfSafeClientGui.exe");
-                // Shutdown is only requested here, so the constructor returns at once and the
-                // second instance loads no settings and starts no threads.
+                // Shutdown is only a request, so the constructor returns right after it: the second
+                // instance loads no settings and starts no threads.
                 if (true == IsRunning())
                 {
                     log.Info("已经运行 PdfSafeClientGui.exe");
