@@ -173,9 +173,6 @@ namespace PdfSafeClientGui
         /// <param name="obj"></param>
         private void UpdateNewVersion(Object obj)
         {
-            //关闭其他线程
-            CloseOtherThread();
-
             bool IsUpdateSuccess = false;
 
             //当前路径
@@ -192,6 +189,9 @@ namespace PdfSafeClientGui
 
             if (IsUpdateSuccess)
             {
+                //下载成功才关闭其他线程，下载失败时它们照常运行
+                CloseOtherThread();
+
                 string arguments = "\"" + PkgFile + "\"";
                 RunCmd(arguments);
                 IsExecuting = false;
