@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Threading;
 using System.Diagnostics;
 using System.ComponentModel;
+using System.Runtime.InteropServices;
 
 namespace PdfSafeClientGui
 {
@@ -187,9 +188,10 @@ namespace PdfSafeClientGui
                 IsUpdateSuccess = true;
             }
 
-            if (IsUpdateSuccess)
+            // 安装包没有受信任的签名（例如明文 HTTP 下载途中被改动）时不运行它，按更新失败处理
+            if (IsUpdateSuccess && IsTrustedPackage(PkgFile))
             {
-                //下载成功才关闭其他线程，下载失败时它们照常运行
+                //下载成功并通过签名校验才关闭其他线程，否则它们照常运行
                 CloseOtherThread();
 
                 string arguments = "\"" + PkgFile + "\"";
@@ -219,6 +221,64 @@ namespace PdfSafeClientGui
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             e.Cancel = IsExecuting;
+        }
+
+        // WINTRUST_ACTION_GENERIC_VERIFY_V2：校验文件的 Authenticode 签名
+        private static Guid WinTrustActionGenericVerifyV2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private class WinTrustFileInfo
+        {
+            public int cbStruct = Marshal.SizeOf(typeof(WinTrustFileInfo));
+            public string pcwszFilePath;
+            public IntPtr hFile = IntPtr.Zero;
+            public IntPtr pgKnownSubject = IntPtr.Zero;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private class WinTrustData
+        {
+            public int cbStruct = Marshal.SizeOf(typeof(WinTrustData));
+            public IntPtr pPolicyCallbackData = IntPtr.Zero;
+            public IntPtr pSIPClientData = IntPtr.Zero;
+            public int dwUIChoice = 2;          // WTD_UI_NONE
+            public int fdwRevocationChecks = 0; // WTD_REVOKE_NONE
+            public int dwUnionChoice = 1;       // WTD_CHOICE_FILE
+            public IntPtr pFile = IntPtr.Zero;
+            public int dwStateAction = 0;       // WTD_STATEACTION_IGNORE
+            public IntPtr hWVTStateData = IntPtr.Zero;
+            public IntPtr pwszURLReference = IntPtr.Zero;
+            public int dwProvFlags = 0;
+            public int dwUIContext = 0;
+        }
+
+        [DllImport("wintrust.dll", ExactSpelling = true, CharSet = CharSet.Unicode)]
+        private static extern int WinVerifyTrust(IntPtr hwnd, [MarshalAs(UnmanagedType.LPStruct)] Guid pgActionID, WinTrustData pWVTData);
+
+        /// <summary>
+        /// 文件带有受信任的 Authenticode 签名、签名后内容未被改动时返回 true
+        /// </summary>
+        public static bool IsTrustedPackage(string file)
+        {
+            WinTrustFileInfo fileInfo = new WinTrustFileInfo();
+            fileInfo.pcwszFilePath = file;
+            IntPtr pFile = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WinTrustFileInfo)));
+            Marshal.StructureToPtr(fileInfo, pFile, false);
+            try
+            {
+                WinTrustData data = new WinTrustData();
+                data.pFile = pFile;
+                return WinVerifyTrust(IntPtr.Zero, WinTrustActionGenericVerifyV2, data) == 0;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
+            finally
+            {
+                Marshal.DestroyStructure(pFile, typeof(WinTrustFileInfo));
+                Marshal.FreeHGlobal(pFile);
+            }
         }
 
         public static void RunCmd(string command)
