@@ -99,22 +99,27 @@ namespace PdfSafeClientGui
 
                 //创建用户行为数据键列表
                 List<string> lstUserActionInfo = new List<string>();
-                // The keys are copied first because the loop writes to dicUserActionInfo, and
-                // writing to a Dictionary while enumerating its Keys throws
-                // InvalidOperationException.
-                lstUserActionInfo.AddRange(dicUserActionInfo.Keys);
                 //创建待上传用户行为数据dictionary
                 Dictionary<string, string> dicSend = new Dictionary<string, string>();
-                foreach (string key in lstUserActionInfo)
+                // The click handlers take the same lock, so a click between the copy and the reset
+                // to 0 is not lost.
+                lock (dicUserActionInfo)
                 {
-                    // Only counts above zero are sent, and each one is reset to 0 after it is
-                    // copied, so a click is reported once. For example, signFile=3 goes out as "3"
-                    // and is then set to 0.
-                    if (dicUserActionInfo[key] > 0)
+                    // The keys are copied first because the loop writes to dicUserActionInfo, and
+                    // writing to a Dictionary while enumerating its Keys throws
+                    // InvalidOperationException.
+                    lstUserActionInfo.AddRange(dicUserActionInfo.Keys);
+                    foreach (string key in lstUserActionInfo)
                     {
-                        dicSend.Add(key, dicUserActionInfo[key].ToString());
-                        //将已上传的备份数据置为0
-                        dicUserActionInfo[key] = 0;
+                        // Only counts above zero are sent, and each one is reset to 0 after it is
+                        // copied, so a click is reported once. For example, signFile=3 goes out as "3"
+                        // and is then set to 0.
+                        if (dicUserActionInfo[key] > 0)
+                        {
+                            dicSend.Add(key, dicUserActionInfo[key].ToString());
+                            //将已上传的备份数据置为0
+                            dicUserActionInfo[key] = 0;
+                        }
                     }
                 }
 
@@ -287,25 +292,37 @@ namespace PdfSafeClientGui
         {
             System.Diagnostics.Process.Start("https://buy.vendor.example/");
 
-            dicUserActionInfo["buyLink"]++;
+            lock (dicUserActionInfo)
+            {
+                dicUserActionInfo["buyLink"]++;
+            }
         }
         private void Register_Click(object sender, MouseButtonEventArgs e)
         {
             System.Diagnostics.Process.Start("https://login.vendor.example/reg.html");
 
-            dicUserActionInfo["otherLink"]++;
+            lock (dicUserActionInfo)
+            {
+                dicUserActionInfo["otherLink"]++;
+            }
         }
         private void TechSup_Click(object sender, MouseButtonEventArgs e)
         {
             System.Diagnostics.Process.Start("https://www.vendor.example/contact/");
 
-            dicUserActionInfo["otherLink"]++;
+            lock (dicUserActionInfo)
+            {
+                dicUserActionInfo["otherLink"]++;
+            }
         }
         private void Help_Click(object sender, MouseButtonEventArgs e)
         {
             System.Diagnostics.Process.Start("https://www.vendor.example/contact/");
 
-            dicUserActionInfo["otherLink"]++;
+            lock (dicUserActionInfo)
+            {
+                dicUserActionInfo["otherLink"]++;
+            }
         }
 
         private void About_Click(object sender, MouseButtonEventArgs e)
@@ -415,7 +432,10 @@ namespace PdfSafeClientGui
         {
             System.Diagnostics.Process.Start("https://www.vendor.example/");
 
-            dicUserActionInfo["otherLink"]++;
+            lock (dicUserActionInfo)
+            {
+                dicUserActionInfo["otherLink"]++;
+            }
         }
     }
 }
