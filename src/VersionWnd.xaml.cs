@@ -293,6 +293,7 @@ namespace PdfSafeClientGui
             p.StartInfo.CreateNoWindow = true;
             p.Start();
             p.WaitForExit(0);
+            p.Dispose();
         }
     }
 }
