@@ -47,8 +47,7 @@ namespace PdfSafeClientGui
             lbVersionState.Content = StateChecking;
             lbNewVersion.Visibility = System.Windows.Visibility.Hidden;
             CurVerVal = FileOptions.FileOpt.GetVersion(FileOptions.FileOpt.GetProcessPath());
-            string CurrVersion = this.lbCurrentVersion.Content + CurVerVal;
-            this.lbCurrentVersion.Content = CurrVersion;
+            this.lbCurrentVersion.Content = this.lbCurrentVersion.Content + CurVerVal;
             Thread UpdtThd = new Thread(new ParameterizedThreadStart(UpdateCheckThread));
             UpdtThd.IsBackground = true;
             UpdtThd.Start(this);
@@ -72,8 +71,7 @@ namespace PdfSafeClientGui
 
             if (!String.Equals(CurStatue, StateNotConnect))
             {
-                string CurrVersion = this.lbNewVersion.Content + NewVerVal;
-                this.lbNewVersion.Content = CurrVersion;
+                this.lbNewVersion.Content = this.lbNewVersion.Content + NewVerVal;
                 lbNewVersion.Visibility = System.Windows.Visibility.Visible;
             }
 
