@@ -262,8 +262,7 @@ namespace PdfSafeClientGui
                 dicUserActionInfo.Add("signFile", 0);
                 new Thread(new ParameterizedThreadStart(SendUserActionThread)) { IsBackground = true }.Start();
                 new Thread(new ParameterizedThreadStart(SendUserStatisticsThread)) { IsBackground = true }.Start();
-                Thread checkVerThread = new Thread(new ThreadStart(CheckUpdate)) { IsBackground = true };
-                checkVerThread.Start();
+                new Thread(new ThreadStart(CheckUpdate)) { IsBackground = true }.Start();
             }
             catch (Exception e1)
             {
